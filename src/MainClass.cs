@@ -83,10 +83,7 @@ namespace atfconsoleinterface
 				return Directory.GetCurrentDirectory ();
 			} else {
 				string path = args [0];
-                // Only a leading '/' counts as absolute, so a Windows path such as "C:\tests" gets
-                // the current directory prepended. An empty first argument throws
-                // IndexOutOfRangeException here.
-                if (path [0].Equals('/')) {
+                if (Path.IsPathRooted(path)) {
                     return path;
                 }
                 else { 
