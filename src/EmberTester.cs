@@ -13,9 +13,9 @@ namespace atfconsoleinterface
 			ElementDTO root = device.getRootNode();
 			printNode(root);
 			string input;
-			// Console.ReadLine returns null at end of input, which is not "quit", so the loop only
-			// ends on the exact word "quit".
-			while((input = Console.ReadLine()) != "quit")
+			// Console.ReadLine returns null at end of input, so the loop ends there or on the
+			// exact word "quit".
+			while((input = Console.ReadLine()) != null && input != "quit")
 			{
 				
 				Match match = null;
