@@ -59,7 +59,7 @@ namespace atfconsoleinterface
             {
                 // The result is discarded; the call only checks that the path is well formed,
                 // since GetFullPath throws on illegal characters or an unsupported format.
-                string fullpath = Path.GetFullPath(path);
+                Path.GetFullPath(path);
             }
             catch (Exception e)
             {
